@@ -1,0 +1,25 @@
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+using Xamarin.Forms.Platform.Android;
+
+namespace Ralrevel.Droid.Renderers
+{
+    public class RalrevelCenterButtonRenderer : ButtonRenderer
+    {
+        public RalrevelCenterButtonRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Button> e)
+        {
+            base.OnElementChanged(e);
+            if (Control != null)
+            {
+                var button = Control as Button;
+                button.Gravity = GravityFlags.Center;
+                button.TextAlignment = TextAlignment.Gravity;
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using Android.Content;
+using Xamarin.Forms.Platform.Android;
+
+namespace Ralrevel.Droid.Renderers
+{
+    public class RalrevelEntryRenderer : EntryRenderer
+    {
+        public RalrevelEntryRenderer(Context context) : base(context)
+        {
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Entry> e)
+        {
+            base.OnElementChanged(e);
+
+            if (Control != null)
+            {
+                Control.Background = null;
+            }
+        }
+    }
+}

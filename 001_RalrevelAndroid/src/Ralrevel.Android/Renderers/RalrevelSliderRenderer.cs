@@ -1,0 +1,29 @@
+using Android.Content;
+using Android.Graphics;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Color = Xamarin.Forms.Color;
+
+namespace Ralrevel.Droid.Renderers
+{
+    public class RalrevelSliderRenderer : SliderRenderer
+    {
+        private readonly Color _sliderColor;
+
+        public RalrevelSliderRenderer(Context context) : base(context)
+        {
+            _sliderColor = (Color) Application.Current.Resources["MinimumColorSlider"];
+        }
+
+        protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.Slider> e)
+        {
+            base.OnElementChanged(e);
+
+            if (e.NewElement != null)
+            {
+                Control.ProgressDrawable.SetColorFilter(_sliderColor.ToAndroid(), PorterDuff.Mode.SrcIn);
+                Control.Thumb.SetColorFilter(Color.White.ToAndroid(), PorterDuff.Mode.SrcIn);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ralrevel.Shared.Services.User
+{
+    public class LogoutEventArgs
+    {
+        public LogoutEventArgs()
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Ralrevel.Shared.Controls.Gradient
+{
+	public enum GradientOrientationType
+	{
+		Horizontal,
+		Vertical
+	}
+}

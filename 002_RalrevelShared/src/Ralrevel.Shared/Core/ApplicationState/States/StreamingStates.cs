@@ -1,0 +1,8 @@
+namespace Ralrevel.Shared.Core.ApplicationState.States
+{
+	public enum StreamingStates
+	{
+		Streaming,
+		Pending
+	}
+}

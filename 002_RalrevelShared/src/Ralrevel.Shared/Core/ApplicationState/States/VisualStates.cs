@@ -1,0 +1,12 @@
+namespace Ralrevel.Shared.Core.ApplicationState.States
+{
+	public enum VisualStates
+	{
+		Streaming,
+		Pending,
+		Sharing,
+		ProfileStreaming,
+		ProfilePending,
+		Editing
+	}
+}

@@ -1,0 +1,8 @@
+namespace Ralrevel.Shared.Core.Authentication.Enums
+{
+	public enum AuthenticationType
+	{
+		Facebook,
+		Email,
+	}
+}

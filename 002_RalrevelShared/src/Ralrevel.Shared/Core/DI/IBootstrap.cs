@@ -1,0 +1,9 @@
+using Autofac;
+
+namespace Ralrevel.Shared.Core.DI
+{
+	public interface IBootstrap
+	{
+		IContainer CreateContainer();
+	}
+}

@@ -1,0 +1,9 @@
+namespace Ralrevel.Shared.Core.DTO
+{
+    public enum EditModeEnum
+    {
+        ResetPassword,
+        AccountEdit,
+        None
+    }
+}

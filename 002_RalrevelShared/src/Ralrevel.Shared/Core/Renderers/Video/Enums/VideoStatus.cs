@@ -1,0 +1,9 @@
+namespace Ralrevel.Shared.Core.Renderers.Video
+{
+	public enum VideoStatus
+	{
+		Stopped,
+		Playing,
+		Paused
+	}
+}

@@ -1,0 +1,7 @@
+namespace Ralrevel.Shared.Core.Validation.Interface
+{
+	public interface ICompareAttribute
+	{
+		string CompareToProperty { get; }
+	}
+}

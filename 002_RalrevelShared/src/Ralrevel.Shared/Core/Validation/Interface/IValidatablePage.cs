@@ -1,0 +1,7 @@
+namespace Ralrevel.Shared.Core.Validation.Interface
+{
+	public interface IValidatablePage
+	{
+		bool Validate();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Ralrevel.Shared.Models.Featured
+{
+  public enum CarouselItemType
+  {
+    ContentSlider,
+    ProductSlider,
+  }
+}

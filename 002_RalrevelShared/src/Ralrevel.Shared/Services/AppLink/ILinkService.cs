@@ -1,0 +1,7 @@
+namespace Ralrevel.Shared.Services.AppLink
+{
+  public interface ILinkService
+  {
+    void RegisterLinks();
+  }
+}

@@ -1,0 +1,8 @@
+namespace Ralrevel.Shared.Services.Notifications.Enums
+{
+  public enum MessageResultEnum
+  {
+    Ok, 
+    Cancel
+  }
+}

@@ -1,0 +1,8 @@
+namespace Ralrevel.Shared.Services.Notifications.Enums
+{
+  public enum NotificationMessageState
+  {
+    Pending,
+    Showing
+  }
+}

@@ -1,0 +1,10 @@
+namespace Ralrevel.Shared.Services.Notifications.Enums
+{
+  public enum NotificationMessageType
+  {
+    Error,
+    Information,
+    Warning,
+    Confirmation
+  }
+}

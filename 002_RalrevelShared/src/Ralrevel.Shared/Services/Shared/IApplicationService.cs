@@ -1,0 +1,7 @@
+namespace Ralrevel.Shared.Services.Shared
+{
+  public interface IApplicationService
+  {
+    void CloseApplication();
+  }
+}

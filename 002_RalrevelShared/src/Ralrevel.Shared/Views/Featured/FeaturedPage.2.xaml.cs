@@ -1,0 +1,20 @@
+using Ralrevel.Shared.Core.Models.Featured;
+using Ralrevel.Shared.Core.Pages;
+using Ralrevel.Shared.ViewModels.Featured;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Ralrevel.Shared.Views.Featured {
+    [XamlCompilation (XamlCompilationOptions.Compile)]
+    public partial class FeaturedPage : BaseTabPage<FeaturedViewModel> {
+        public FeaturedPage () {
+            BindingContext = new FeaturedViewModel ();
+            InitializeComponent ();
+        }
+
+        public FeaturedPage (FeaturedItem parameter) {
+            BindingContext = new FeaturedViewModel (parameter);
+            InitializeComponent ();
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Ralrevel.Shared.Core.Renderers
+{
+    public class RalrevelVisual : IVisual
+    {
+    }
+}
