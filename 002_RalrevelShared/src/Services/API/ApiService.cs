@@ -9,8 +9,8 @@ namespace Ralrevel.Shared.Services.API
     using System.Text;
     using System.Threading.Tasks;
 
-    using Core.DTO;
-    using Core.Extensions;
+    using Ralrevel.Shared.Core.DTO;
+    using Ralrevel.Shared.Core.Extensions;
 
     using Config;
 

@@ -3,7 +3,7 @@ namespace Ralrevel.Shared.Services.Account
     using System;
     using System.Threading.Tasks;
 
-    using Core.Caching.Interface;
+    using Ralrevel.Shared.Core.Caching.Interface;
 
     using Models.Account;
 

@@ -2,9 +2,9 @@ namespace Ralrevel.Shared.Services.Config
 {
     public class ConfigurationService : IConfigurationService
     {
-        public string SitecoreEndpoint => "https://www.portal.example";
+        public string SitecoreEndpoint => System.Environment.GetEnvironmentVariable("RALREVEL_SITECORE_ENDPOINT") ?? "https://www.portal.example";
 
-        public string CrmApiBaseUrl => "https://crm-api.portal.example/api";
+        public string CrmApiBaseUrl => System.Environment.GetEnvironmentVariable("RALREVEL_CRM_API_BASE_URL") ?? "https://crm-api.portal.example/api";
         public string CrmApiId => "MobileApp";
         public string CrmApiCountry => "USA";
         public string CrmApiCurrencyIso => "USD";

@@ -16,11 +16,11 @@ namespace Ralrevel.Shared.Services.Sitecore
     {
       _client = client;
       _notificationService = notificationService;
+      _client.Timeout = TimeSpan.FromMilliseconds(100000);
     }
 
     public async Task<string> GetResults(string url)
     {
-      _client.Timeout = TimeSpan.FromMilliseconds(100000);
       try
       {
         var result = await _client.GetAsync(url);

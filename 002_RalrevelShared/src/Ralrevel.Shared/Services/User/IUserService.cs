@@ -15,7 +15,7 @@ namespace Ralrevel.Shared.Services.User
     Task<SsoCredentials> GetSsoCredentials();
     Task<RalrevelUser> GetUserRecord(string id);
     Task<bool> IsAuthenticated();
-    Task<LoginResponse> CrmLogin(CrmLoginModel credentials, bool sticky);
+    Task<LoginResponse> CrmLogin(CrmLoginModel credentials, bool sticky = true);
     Task Logout();
     Task UpdateUserInfo(IAuthenticationCallback callback, RalrevelUser model);
     event EventHandler<UserDataEventArgs> UserDataChangedEvent;
