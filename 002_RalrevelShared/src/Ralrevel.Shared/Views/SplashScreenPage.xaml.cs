@@ -1,5 +1,4 @@
 using Ralrevel.Shared.Core.Pages;
-using Ralrevel.Shared.Core.Utils;
 using Ralrevel.Shared.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -15,6 +15,7 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 namespace Ralrevel.Shared
 {
@@ -101,7 +102,7 @@ namespace Ralrevel.Shared
             {
                 switch (e.Message.MessageType)
                 {
-                    case NotificationMessageType.Message:
+                    case NotificationMessageType.Information:
                     case NotificationMessageType.Warning:
                     case NotificationMessageType.Error:
                         await MainPage.DisplayAlert(e.Message.Title, e.Message.Message, "OK");
@@ -109,7 +110,7 @@ namespace Ralrevel.Shared
                     case NotificationMessageType.Confirmation:
                         var result = await MainPage.DisplayAlert(e.Message.Title, e.Message.Message,
                             e.Message.Accept, e.Message.Cancel);
-                        e.Message.MessageCallback?.OnMessageResult(result ? MessageResultEnum.Accept : MessageResultEnum.Cancel);
+                        e.Message.MessageCallback?.OnMessageResult(result ? MessageResultEnum.Ok : MessageResultEnum.Cancel);
                         break;
                     default:
                         throw new ArgumentOutOfRangeException();

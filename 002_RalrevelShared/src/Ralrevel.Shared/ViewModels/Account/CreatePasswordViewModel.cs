@@ -9,7 +9,6 @@ using Ralrevel.Shared.Services.Notifications;
 using Ralrevel.Shared.Views;
 using Ralrevel.Shared.Views.Account;
 using Xamarin.Forms;
-using Ralrevel.Shared.Utilities.Extensions;
 using System;
 using Ralrevel.Shared.Models.Common;
 using Ralrevel.Shared.Core.Authentication.Enums;

@@ -104,7 +104,7 @@ namespace Ralrevel.Shared.ViewModels.Account
 
 		public async void OnLoginSuccess(LoginResponseModel model, AuthenticationType type)
 		{
-			if (model.Type == LoginTypeEnum.FacebookToken)
+			if (model.Type == AuthenticationType.Facebook)
 			{
 				IsBusy = true;
 

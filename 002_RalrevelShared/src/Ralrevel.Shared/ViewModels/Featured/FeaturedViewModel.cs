@@ -1,5 +1,4 @@
 using Autofac;
-using Ralrevel.Shared.Core.Cache;
 using Ralrevel.Shared.Core.ViewModel;
 using Ralrevel.Shared.Models.Featured;
 using System.Collections.Generic;
@@ -7,14 +6,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
-using Ralrevel.Shared.Services.Twitter;
-using Ralrevel.Shared.Utilities.Bindings;
 using Ralrevel.Shared.Core.ApplicationState;
 using Ralrevel.Shared.Services;
 using System;
 using Ralrevel.Shared.Services.User;
 using Ralrevel.Shared.Services.Tracking;
-using Ralrevel.Shared.Utilities;
 using Ralrevel.Shared.Extensions;
 
 namespace Ralrevel.Shared.ViewModels.Featured

@@ -5,16 +5,13 @@ using Ralrevel.Shared.Core.Authentication.Interface;
 using Ralrevel.Shared.Core.DTO;
 using Ralrevel.Shared.Core.EventArguments;
 using Ralrevel.Shared.Core.Exceptions;
-using Ralrevel.Shared.Core.InternalParams;
 using Ralrevel.Shared.Core.ViewModel;
 using Ralrevel.Shared.Models.Authentication;
 using Ralrevel.Shared.Models.Common;
 using Ralrevel.Shared.Models.Settings;
-using Ralrevel.Shared.Services.EntryControls;
 using Ralrevel.Shared.Services.Notifications;
 using Ralrevel.Shared.Services.Notifications.Enums;
 using Ralrevel.Shared.Services.User;
-using Ralrevel.Shared.Utilities.Extensions;
 using Ralrevel.Shared.Views.Account;
 using Xamarin.Forms;
 

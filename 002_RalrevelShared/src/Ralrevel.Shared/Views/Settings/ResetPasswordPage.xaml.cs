@@ -1,5 +1,4 @@
 using Ralrevel.Shared.Core.ApplicationState.States;
-using Ralrevel.Shared.Localization;
 using Ralrevel.Shared.ViewModels;
 using Ralrevel.Shared.ViewModels.Settings;
 using Xamarin.Forms;

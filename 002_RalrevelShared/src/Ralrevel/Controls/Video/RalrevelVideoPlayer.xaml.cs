@@ -226,8 +226,8 @@ namespace Ralrevel.Shared.Controls.Video
 
         private void VolumeOnChanged(object sender, VolumeChangedEventArgs e)
         {
-            _playerState.Volume = e.NewVolume;
-            videoPlayer.Volume = e.NewVolume;
+            _playerState.Volume = e.Volume;
+            videoPlayer.Volume = e.Volume;
         }
 
         private void OnPlayerPageActivated(object sender, EventArgs e) => RestoreVideoPlayerState();
@@ -282,7 +282,7 @@ namespace Ralrevel.Shared.Controls.Video
                     videoPlayer.Stop();
                     break;
                 case VideoStatus.Playing:
-                    if (_applicationState.StreamingState != default(StreamingState))
+                    if (_applicationState.StreamingState != default(Core.ApplicationState.States.StreamingStates))
                     {
                         Position = _playerState.Position;
                         videoPlayer.Play(Position);

@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Sitecore.MobileSDK.UrlBuilder;
-
 using Ralrevel.Shared.ViewModels.Account;
 
 namespace Ralrevel.Shared.Views.Account

@@ -7,6 +7,7 @@ using Ralrevel.Shared.Services.Notifications;
 using Ralrevel.Shared.Services.API;
 using Newtonsoft.Json.Linq;
 using Ralrevel.Shared.Core.ApplicationState;
+using Ralrevel.Shared.Core.ApplicationState.States;
 using Newtonsoft.Json;
 using Ralrevel.Shared.Core.API;
 using Ralrevel.Shared.Core.DTO;
@@ -36,7 +37,7 @@ namespace Ralrevel.Shared.Services.User
 
         public async Task<bool> SubscribeToNewsletter(bool status, string listName)
         {
-            if (_applicationState.ConnectivityState == ConnectivityState.NoConnection)
+            if (_applicationState.ConnectivityState == ConnectivityStates.Offline)
             {
                 _notificationService.AddWarningNotification("Offline", "You are currently offline. Please try again later.");
 
@@ -66,7 +67,7 @@ namespace Ralrevel.Shared.Services.User
 
         public async Task<IEnumerable<UserSubscription>> GetSubscriptions()
         {
-            if (_applicationState.ConnectivityState != ConnectivityState.NoConnection)
+            if (_applicationState.ConnectivityState != ConnectivityStates.Offline)
             {
                 try
                 {

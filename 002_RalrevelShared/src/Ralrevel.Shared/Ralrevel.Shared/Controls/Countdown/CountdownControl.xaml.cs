@@ -3,6 +3,7 @@ using System;
 using Autofac;
 
 using Ralrevel.Shared.Core.ApplicationState;
+using States = Ralrevel.Shared.Core.ApplicationState.States;
 using Ralrevel.Shared.Services.Streaming.EventArguments;
 using Ralrevel.Shared.Services.Streaming.Interface;
 

@@ -1,5 +1,6 @@
 using Ralrevel.Shared.Core.API;
 using Ralrevel.Shared.Core.ApplicationState;
+using Ralrevel.Shared.Core.ApplicationState.States;
 using Ralrevel.Shared.Core.Authentication.Enums;
 using Ralrevel.Shared.Core.Authentication.Interface;
 using Ralrevel.Shared.Core.DTO;
@@ -48,7 +49,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 throw new AuthenticationException(AuthenticationExceptionType.EmptyModel);
             }
 
-            if (_applicationState.ConnectivityState != ConnectivityState.Offline)
+            if (_applicationState.ConnectivityState != ConnectivityStates.Offline)
             {
                 var jsonContact = new JObject(
                         new JProperty("PrimaryEmailAddress", model.Email),
@@ -98,7 +99,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 throw new AuthenticationException(AuthenticationExceptionType.EmptyModel);
             }
 
-            if (_applicationState.ConnectivityState != ConnectivityState.Offline)
+            if (_applicationState.ConnectivityState != ConnectivityStates.Offline)
             {
                 var parameters = new Dictionary<string, string>()
                 {
@@ -145,7 +146,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 throw new AuthenticationException(AuthenticationExceptionType.EmptyModel);
             }
 
-            if (_applicationState.ConnectivityState != ConnectivityState.Offline)
+            if (_applicationState.ConnectivityState != ConnectivityStates.Offline)
             {
                 var parameters = new Dictionary<string, string>()
                 {
@@ -191,7 +192,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 return;
             }
 
-            if (_applicationState.ConnectivityState == ConnectivityState.Offline)
+            if (_applicationState.ConnectivityState == ConnectivityStates.Offline)
             {
                 callback.OnLoginError(
                     new AuthenticationException(AuthenticationExceptionType.NoConnection, "You are currently offline. Please try again later."), AuthenticationType.Email);

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Ralrevel.Shared.Core.ApplicationState;
+using States = Ralrevel.Shared.Core.ApplicationState.States;
 using Ralrevel.Shared.Core.ViewModel;
 using Ralrevel.Shared.Models.Watch;
 using Ralrevel.Shared.Core.Renderers.Video.Interface;

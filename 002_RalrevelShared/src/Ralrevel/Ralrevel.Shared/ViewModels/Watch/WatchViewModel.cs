@@ -1,4 +1,5 @@
 using Ralrevel.Shared.Core.ApplicationState;
+using States = Ralrevel.Shared.Core.ApplicationState.States;
 using Ralrevel.Shared.Core.ApplicationState.EventArguments;
 using Ralrevel.Shared.Core.Renderers.Video;
 using Ralrevel.Shared.Core.Renderers.Video.Interface;

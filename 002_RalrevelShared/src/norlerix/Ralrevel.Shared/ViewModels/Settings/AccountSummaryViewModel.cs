@@ -5,17 +5,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Ralrevel.Shared.Core.Cache;
 using Ralrevel.Shared.Core.ViewModel;
 using Ralrevel.Shared.Models.Common;
-using Ralrevel.Shared.Models.Network;
 using Ralrevel.Shared.Models.Settings;
 using Ralrevel.Shared.Models.User;
-using Ralrevel.Shared.Services.Log;
 using Ralrevel.Shared.Services.User;
-using Ralrevel.Shared.Utilities.Extensions;
 using Ralrevel.Shared.Views.Settings;
 using Ralrevel.Shared.Core.ApplicationState;
+using Ralrevel.Shared.Core.ApplicationState.States;
 using Ralrevel.Shared.Services;
 using Ralrevel.Shared.Services.Config;
 using Ralrevel.Shared.Services.Notifications;
@@ -130,7 +127,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
 		/// <param name="navigationData">Navigation data.</param>
 		public override async Task InitializeViewModelData(object navigationData)
 		{
-			if (ApplicationState.NavigationState == ApplicationState.States.NavigationStates.Profile)
+			if (ApplicationState.NavigationState == NavigationStates.Profile)
 			{
 				IsBusy = true;
 			}
@@ -146,7 +143,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
 
 				NewsLetterListName = _configurationService.NewsletterListName;
 
-				if (_applicationState.ConnectivityState != ApplicationState.States.ConnectivityStates.Unavailable)
+				if (_applicationState.ConnectivityState != ConnectivityStates.Offline)
 				{
 					await InitializeSubscriptions();
 				}
@@ -178,7 +175,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
 
 		private async Task ResetPassword()
 		{
-			if (_applicationState.ConnectivityState == ApplicationState.States.ConnectivityStates.Unavailable)
+			if (_applicationState.ConnectivityState == ConnectivityStates.Offline)
 			{
 				_notificationService.AddWarningNotification("Offline", "You are currently offline. Please try again later.");
 			}
@@ -197,7 +194,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
 
 		private async Task EditAccount()
 		{
-			if (_applicationState.ConnectivityState == ApplicationState.States.ConnectivityStates.Unavailable)
+			if (_applicationState.ConnectivityState == ConnectivityStates.Offline)
 			{
 				_notificationService.AddWarningNotification("Offline", "You are currently offline. Please try again later.");
 			}
@@ -318,7 +315,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
 
 		private async void OpenBrowser(string url)
 		{
-			if (_applicationState.ConnectivityState == ApplicationState.States.ConnectivityStates.Unavailable)
+			if (_applicationState.ConnectivityState == ConnectivityStates.Offline)
 			{
 				_notificationService.AddWarningNotification("Offline", "You are currently offline. Please try again later.");
 			}

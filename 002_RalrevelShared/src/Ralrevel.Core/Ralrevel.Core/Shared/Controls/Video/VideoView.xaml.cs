@@ -161,7 +161,7 @@ namespace Ralrevel.Shared.Controls.Video
         {
             if (Device.RuntimePlatform == Device.iOS)
             {
-                videoPlayer.Volume = e.NewVolume;
+                videoPlayer.Volume = e.Volume;
             }
         }
 

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ralrevel.Shared.Core.Caching.Models
+{
+    public class CacheSyncItem
+    {
+        public Guid ItemId { get; set; }
+
+        public Guid RevisionId { get; set; }
+    }
+}

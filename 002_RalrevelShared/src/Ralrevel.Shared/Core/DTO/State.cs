@@ -1,0 +1,7 @@
+namespace Ralrevel.Shared.Core.DTO
+{
+    public class State
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Ralrevel.Shared.Core.Effects
+{
+    public class SwitchColorEffect : RoutingEffect
+    {
+        public SwitchColorEffect() : base("Ralrevel.SwitchColorEffect")
+        {
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Ralrevel.Shared.Core.Exceptions
+{
+    public class InvalidCacheException : Exception
+    {
+        public InvalidCacheException() : base("The local cache is not valid.")
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Ralrevel.Shared.Core.Pages
+{
+    public class RalrevelTabbedPage : TabbedPage
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Xamarin.Forms;
+
+namespace Ralrevel.Shared.Extensions
+{
+    public class ParentScrollView : ScrollView
+    {
+    }
+}
