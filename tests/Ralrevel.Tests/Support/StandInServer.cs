@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+namespace Ralrevel.Tests.Support
+{
+    // Starts the stand-in Sitecore/CRM server on a free loopback port and keeps the lines it prints (the "sent" mails).
+    public sealed class StandInServer : IDisposable
+    {
+        private readonly Process _process;
+        private readonly List<string> _lines = new List<string>();
+
+        public StandInServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            Url = $"http://127.0.0.1:{port}";
+            var dll = Path.Combine(Root, "stubs", "Server", "bin", Configuration, "net10.0", "Ralrevel.Server.dll");
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {Url}") { RedirectStandardOutput = true, RedirectStandardError = true });
+            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
+            _process.BeginOutputReadLine();
+            _process.BeginErrorReadLine();
+            for (var i = 0; ; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", port))
+                        break;
+                }
+                catch (SocketException) when (i < 150)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        public static string Root { get; } = FindRoot();
+
+        private static string Configuration => AppContext.BaseDirectory.Contains($"{Path.DirectorySeparatorChar}Release{Path.DirectorySeparatorChar}") ? "Release" : "Debug";
+
+        public string Url { get; }
+
+        public string ApiUrl => Url + "/api";
+
+        // Points the app's settings at this server.
+        public void Configure()
+        {
+            Environment.SetEnvironmentVariable("RALREVEL_SITECORE_ENDPOINT", Url);
+            Environment.SetEnvironmentVariable("RALREVEL_CRM_API_BASE_URL", ApiUrl);
+        }
+
+        // The password link of the last mail sent to the address (waiting for one other than previous).
+        public string MailLink(string email, string previous = null)
+        {
+            for (var i = 0; i < 50; i++)
+            {
+                lock (_lines)
+                {
+                    var line = _lines.LastOrDefault(l => l.StartsWith($"MAIL to={email} "));
+                    var link = line?.Substring(line.IndexOf(" link=", StringComparison.Ordinal) + 6);
+                    if (link != null && link != previous)
+                        return link;
+                }
+                Thread.Sleep(100);
+            }
+            throw new InvalidOperationException($"No mail to {email}");
+        }
+
+        public void Dispose()
+        {
+            if (!_process.HasExited)
+                _process.Kill(true);
+            _process.Dispose();
+        }
+
+        private static string FindRoot()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Ralrevel.sln")))
+                dir = dir.Parent;
+            return dir?.FullName ?? throw new InvalidOperationException("Ralrevel.sln not found");
+        }
+    }
+}
