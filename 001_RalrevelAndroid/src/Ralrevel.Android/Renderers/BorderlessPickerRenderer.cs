@@ -4,6 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: ExportRenderer(typeof(Ralrevel.Shared.Core.Renderers.BorderlessPicker), typeof(Ralrevel.Droid.Renderers.BorderlessPickerRenderer))]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class BorderlessPickerRenderer : Xamarin.Forms.Platform.Android.AppCompat.PickerRenderer

@@ -8,6 +8,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using GradientDrawable = Android.Graphics.Drawables.GradientDrawable;
 
+[assembly: ExportRenderer(typeof(GradientLayout), typeof(Ralrevel.Droid.Renderers.GradientLayoutRenderer))]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class GradientLayoutRenderer : VisualElementRenderer<StackLayout>

@@ -2,6 +2,8 @@ using Android.Content;
 using Ralrevel.Shared.Controls.LetterSpacingLabel;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(LetterSpacingLabel), typeof(Ralrevel.Droid.Renderers.LetterSpacingLabelRenderer))]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class LetterSpacingLabelRenderer : LabelRenderer

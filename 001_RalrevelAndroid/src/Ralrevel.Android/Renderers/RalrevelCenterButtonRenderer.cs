@@ -3,6 +3,8 @@ using Android.Views;
 using Android.Widget;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Button), typeof(Ralrevel.Droid.Renderers.RalrevelCenterButtonRenderer), new[] { typeof(Ralrevel.Shared.Core.Renderers.RalrevelVisual) })]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class RalrevelCenterButtonRenderer : ButtonRenderer

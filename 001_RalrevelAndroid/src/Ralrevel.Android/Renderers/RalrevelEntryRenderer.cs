@@ -1,6 +1,8 @@
 using Android.Content;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(Xamarin.Forms.Entry), typeof(Ralrevel.Droid.Renderers.RalrevelEntryRenderer), new[] { typeof(Ralrevel.Shared.Core.Renderers.RalrevelVisual) })]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class RalrevelEntryRenderer : EntryRenderer

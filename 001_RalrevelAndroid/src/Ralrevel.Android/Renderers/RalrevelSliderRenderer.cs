@@ -4,6 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Color = Xamarin.Forms.Color;
 
+[assembly: ExportRenderer(typeof(Xamarin.Forms.Slider), typeof(Ralrevel.Droid.Renderers.RalrevelSliderRenderer), new[] { typeof(Ralrevel.Shared.Core.Renderers.RalrevelSliderVisual) })]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class RalrevelSliderRenderer : SliderRenderer

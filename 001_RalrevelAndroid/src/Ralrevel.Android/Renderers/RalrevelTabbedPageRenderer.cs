@@ -11,6 +11,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 
+[assembly: ExportRenderer(typeof(Ralrevel.Shared.Core.Pages.RalrevelTabbedPage), typeof(Ralrevel.Droid.Renderers.RalrevelTabbedPageRenderer))]
+
 namespace Ralrevel.Droid.Renderers
 {
     public partial class RalrevelTabbedPageRenderer : Xamarin.Forms.Platform.Android.AppCompat.TabbedPageRenderer
@@ -113,6 +115,11 @@ namespace Ralrevel.Droid.Renderers
             catch (Exception ignore)
             {
             }
+        }
+
+        private void SetTabItemTextColor(BottomNavigationItemView item, Android.Graphics.Color color)
+        {
+            item?.SetTextColor(Android.Content.Res.ColorStateList.ValueOf(color));
         }
     }
 }

@@ -8,6 +8,8 @@ using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Platform.Android.AppCompat;
 using AView = Android.Views.View;
 
+[assembly: Xamarin.Forms.ExportRenderer(typeof(ShadowFrame), typeof(Ralrevel.Droid.Renderers.ShadowFrameRenderer))]
+
 namespace Ralrevel.Droid.Renderers
 {
     public class ShadowFrameRenderer : Xamarin.Forms.Platform.Android.AppCompat.FrameRenderer
