@@ -43,7 +43,7 @@ namespace Ralrevel.Tests.Support
 
         public static string Root { get; } = FindRoot();
 
-        private static string Configuration => AppContext.BaseDirectory.Contains($"{Path.DirectorySeparatorChar}Release{Path.DirectorySeparatorChar}") ? "Release" : "Debug";
+        public static string Configuration => AppContext.BaseDirectory.Contains($"{Path.DirectorySeparatorChar}Release{Path.DirectorySeparatorChar}") ? "Release" : "Debug";
 
         public string Url { get; }
 

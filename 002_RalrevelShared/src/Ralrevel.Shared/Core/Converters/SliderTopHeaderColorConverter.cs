@@ -12,7 +12,7 @@ namespace Ralrevel.Shared.Core.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var slider = (Controls.FeaturedSlider.FeaturedSlider)((Binding)parameter).Source;
-            var index = slider.ItemsSource.IndexOf(value as FeaturedSliderItemPageModel);
+            var index = slider.ItemsSource?.IndexOf(value as FeaturedSliderItemPageModel) ?? 0;
             return HeaderColors[Math.Max(index, 0) % HeaderColors.Length];
         }
 
