@@ -103,7 +103,7 @@ namespace Emulator
             }
         }
 
-        static AlertArguments OpenAlert => Alerts.FirstOrDefault(a => !a.Result.Task.IsCompleted);
+        static AlertArguments OpenAlert => Alerts.LastOrDefault(a => !a.Result.Task.IsCompleted);
 
         static void Show()
         {
@@ -132,11 +132,13 @@ namespace Emulator
                 EnsureRenderer(page);
             }
             lines.Add(new Line { Text = $"page: {Flat(page.Title)} ({page.GetType().Name})" });
+            var menu = tabs != null && Renderers.TryGetValue(tabs, out var renderer) && renderer is TabbedPageRenderer tabbed ? tabbed.BottomNavigationView?.GetChildAt(0) as Android.Views.ViewGroup : null;
             for (var i = 0; tabs != null && i < tabs.Children.Count; i++)
             {
                 var index = i;
                 Action select = () => SelectTab(tabs, index);
-                lines.Add(new Line { Text = $"tab: {Flat(tabs.Children[i].Title)}{(tabs.Children[i] == tabs.CurrentPage ? " [selected]" : "")}", Tap = select, Tab = select });
+                var color = (menu?.GetChildAt(i) as Android.Support.Design.Internal.BottomNavigationItemView)?.TextColor;
+                lines.Add(new Line { Text = $"tab: {Flat(tabs.Children[i].Title)}{(tabs.Children[i] == tabs.CurrentPage ? " [selected]" : "")}{(color == null ? "" : " " + new Android.Graphics.Color(color.DefaultColor))}", Tap = select, Tab = select });
             }
             var titleView = NavigationPage.GetTitleView(page);
             if (titleView != null)

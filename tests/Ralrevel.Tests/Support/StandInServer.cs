@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 
 namespace Ralrevel.Tests.Support
 {
@@ -14,16 +15,31 @@ namespace Ralrevel.Tests.Support
     {
         private readonly Process _process;
         private readonly List<string> _lines = new List<string>();
+        private readonly string _content;
 
-        public StandInServer()
+        // editContent, when given, changes a copy of the server's content.json that this server runs with;
+        // port, when given, is the port to listen on (e.g. that of a server stopped before: a restart).
+        public StandInServer(Action<JObject> editContent = null, int port = 0)
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var args = "";
+            if (editContent != null)
+            {
+                var content = JObject.Parse(File.ReadAllText(Path.Combine(Root, "stubs", "Server", "content.json")));
+                editContent(content);
+                _content = Path.Combine(Path.GetTempPath(), $"ralrevel-content-{Guid.NewGuid():N}.json");
+                File.WriteAllText(_content, content.ToString());
+                args = $" --content \"{_content}\"";
+            }
+            if (port == 0)
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
+            }
             Url = $"http://127.0.0.1:{port}";
             var dll = Path.Combine(Root, "stubs", "Server", "bin", Configuration, "net10.0", "Ralrevel.Server.dll");
-            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {Url}") { RedirectStandardOutput = true, RedirectStandardError = true });
+            _process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {Url}{args}") { RedirectStandardOutput = true, RedirectStandardError = true });
             _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
@@ -76,8 +92,13 @@ namespace Ralrevel.Tests.Support
         public void Dispose()
         {
             if (!_process.HasExited)
+            {
                 _process.Kill(true);
+                _process.WaitForExit();
+            }
             _process.Dispose();
+            if (_content != null)
+                File.Delete(_content);
         }
 
         private static string FindRoot()

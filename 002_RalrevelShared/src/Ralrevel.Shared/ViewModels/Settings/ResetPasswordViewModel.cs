@@ -79,7 +79,8 @@ namespace Ralrevel.Shared.ViewModels.Settings
 
 		public async void OnMessageResult(MessageResultEnum result)
 		{
-			await Navigation.PopAsync(false);
+			if (result != MessageResultEnum.Cancel)
+				await Navigation.PopAsync(false);
 		}
 
 		/// <summary>

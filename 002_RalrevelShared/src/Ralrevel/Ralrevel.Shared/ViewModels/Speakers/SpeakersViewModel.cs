@@ -33,9 +33,6 @@ namespace Ralrevel.Shared.ViewModels.Speakers
 
         private async Task LoadItems()
         {
-            if (IsBusy)
-                return;
-
             await Task.FromResult(0);
 
             IsBusy = true;

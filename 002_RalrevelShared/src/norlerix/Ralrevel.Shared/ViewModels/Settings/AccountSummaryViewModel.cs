@@ -140,6 +140,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
 
 				Model.FullName = $"{user.FirstName} {user.LastName}";
 				Model.Email = user.Email;
+				OnPropertyChanged(nameof(Model));
 
 				NewsLetterListName = _configurationService.NewsletterListName;
 
