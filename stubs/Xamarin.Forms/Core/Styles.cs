@@ -467,6 +467,8 @@ namespace Xamarin.Forms
 
     public class VisualTypeConverter : TypeConverter
     {
+        static readonly Dictionary<string, Type> Types = new Dictionary<string, Type>();
+
         public override object ConvertFromInvariantString(string value)
         {
             var name = value?.Trim();
@@ -474,8 +476,13 @@ namespace Xamarin.Forms
                 return VisualMarker.MatchParent;
             if (name == "Default")
                 return VisualMarker.Default;
-            var type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes)
-                .FirstOrDefault(t => typeof(IVisual).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && (t.Name == name || t.Name == name + "Visual"));
+            Type type;
+            lock (Types)
+            {
+                if (!Types.TryGetValue(name, out type))
+                    Types[name] = type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(LoadableTypes)
+                        .FirstOrDefault(t => typeof(IVisual).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && (t.Name == name || t.Name == name + "Visual"));
+            }
             return type != null ? (IVisual)Activator.CreateInstance(type) : name == "Material" ? VisualMarker.Material : VisualMarker.Default;
         }
 
