@@ -63,6 +63,10 @@ namespace Ralrevel.Tests.Jobs
                 Assert.Contains("(LandingPage)", device.Do($"link {url}/schedule"));
                 device.Tap("SIGN IN WITH FACEBOOK");
                 Assert.Contains("tab: Speakers [selected]", device.Do($"link {url}/schedule"));
+                device.Tap("tab: Watch");
+                device.WaitFor("icon_fullscreen");
+                device.Tap("icon_fullscreen");
+                Assert.Contains("tab: Watch [selected]", device.Tap("icon_close"));
                 Assert.Contains("tab: Watch [selected]", device.Do($"link {url}/livestream"));
                 device.Tap("tab: Featured");
                 Assert.Contains("tab: Watch [selected]", device.Do($"link {url}/lwc/mobile/share"));

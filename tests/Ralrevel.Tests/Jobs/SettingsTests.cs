@@ -56,6 +56,7 @@ namespace Ralrevel.Tests.Jobs
                 device.WaitFor("alert: Unsubscribe?");
                 Assert.Contains("tap: checkbox_default.png", device.Tap("alert button: Yes"));
                 Assert.False(await Subscribed(subscriptions));
+                Assert.False(await subscriptions.SubscribeToNewsletter(true, "No Such List"));
 
                 var sso = $"OPEN {_fixture.Server.Url}/lwc/mobile/sso?email={Uri.EscapeDataString(email)}&token=";
                 Assert.Matches($"{Escape(sso)}\\w+&returnUrl=https%3a%2f%2fwww.portal.example%2fterms-of-use", device.Tap("tap: account_termsofuse"));

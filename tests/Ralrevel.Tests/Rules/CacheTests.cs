@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -10,6 +11,7 @@ using Ralrevel.Shared;
 using Ralrevel.Shared.Core.Caching.Interface;
 using Ralrevel.Shared.Core.Caching.Models;
 using Ralrevel.Shared.Models.Account;
+using Ralrevel.Shared.Models.Speakers;
 using Ralrevel.Shared.Models.Support;
 using Ralrevel.Shared.Models.Watch;
 using Ralrevel.Shared.Services.Cache;
@@ -68,6 +70,21 @@ namespace Ralrevel.Tests.Rules
             {
                 repositoryField.SetValue(null, previousRepository);
                 Environment.SetEnvironmentVariable("RALREVEL_DATA_DIR", previousDataDir);
+                _fixture.Server.Configure();
+            }
+        }
+
+        [Fact]
+        public async Task FeedSync_FailsWithTheNetworkError_WhenSitecoreCannotBeReached()
+        {
+            var speakers = _fixture.NewContainer().Resolve<ICacheService<SpeakersPageCacheModel>>();
+            Environment.SetEnvironmentVariable("RALREVEL_SITECORE_ENDPOINT", DeadUrl());
+            try
+            {
+                await Assert.ThrowsAsync<HttpRequestException>(() => speakers.SyncCacheModel(Guid.Empty));
+            }
+            finally
+            {
                 _fixture.Server.Configure();
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using Autofac;
 using Ralrevel.Shared.Core.Authentication.Enums;
@@ -159,7 +160,28 @@ namespace Ralrevel.Tests.Services
             using (var http = new HttpClient())
                 Assert.True((await http.GetAsync(product.BackgroundImageUrl)).IsSuccessStatusCode);
 
-            await Assert.ThrowsAnyAsync<Exception>(() => products.GetProduct("NO-SUCH-SKU"));
+            Assert.Null(await products.GetProduct("NO-SUCH-SKU"));
+        }
+
+        [Fact]
+        public async Task Requests_AreRetried_UntilTheServerAnswers()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            var users = _fixture.NewContainer().Resolve<IUserService>();
+            Environment.SetEnvironmentVariable("RALREVEL_CRM_API_BASE_URL", $"http://127.0.0.1:{port}/api");
+            try
+            {
+                var login = users.CrmLogin(CrmLoginModel.WithFacebook("fb-token-bob"));
+                using (new StandInServer(port: port))
+                    Assert.Equal("Bob", (await login).User.FirstName);
+            }
+            finally
+            {
+                _fixture.Server.Configure();
+            }
         }
 
         private async Task<(IContainer Container, string Email)> NewAccount()

@@ -71,7 +71,7 @@ namespace Ralrevel.Droid.Renderers
             if ((int) Build.VERSION.SdkInt > 26)
             {
                 GradientDrawable shape =
-                    new GradientDrawable(GradientDrawable.Orientation.TopBottom,
+                    new GradientDrawable(gradientLayout.Orientation == StackOrientation.Vertical ? GradientDrawable.Orientation.TopBottom : GradientDrawable.Orientation.LeftRight,
                         new[]
                         {
                             gradientLayout.StartColor.ToAndroid().ToArgb(),

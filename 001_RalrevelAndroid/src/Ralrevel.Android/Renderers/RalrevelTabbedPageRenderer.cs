@@ -27,8 +27,8 @@ namespace Ralrevel.Droid.Renderers
         private bool _firstRun = true;
         public RalrevelTabbedPageRenderer(Context context) : base(context)
         {
-            _selectedColor = new Android.Graphics.Color(context.GetColor(2131427449));
-            _normalColor = new Android.Graphics.Color(context.GetColor(2131427450));
+            _selectedColor = new Android.Graphics.Color(context.GetColor(Resource.Color.tabSelectedColor));
+            _normalColor = new Android.Graphics.Color(context.GetColor(Resource.Color.tabNormalColor));
         }
 
         protected override void OnLayout(bool changed, int l, int t, int r, int b)

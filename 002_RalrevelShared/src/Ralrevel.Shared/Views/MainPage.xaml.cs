@@ -60,6 +60,7 @@ namespace Ralrevel.Shared.Views
                         break;
 
                 }
+                _redirect = null;
             }
         }
 

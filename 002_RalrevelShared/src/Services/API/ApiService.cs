@@ -61,7 +61,7 @@ namespace Ralrevel.Shared.Services.API
                         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
                     }
 
-                    await retryPolicy.ExecuteAsync(async () => responseMessage = await _httpClient.SendAsync(request));
+                    await retryPolicy.ExecuteAsync(async () => responseMessage = await _httpClient.SendAsync(Copy(request)));
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
@@ -108,7 +108,7 @@ namespace Ralrevel.Shared.Services.API
                         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
                     }
 
-                    await retryPolicy.ExecuteAsync(async () => responseMessage = await _httpClient.SendAsync(request));
+                    await retryPolicy.ExecuteAsync(async () => responseMessage = await _httpClient.SendAsync(Copy(request)));
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
@@ -155,7 +155,7 @@ namespace Ralrevel.Shared.Services.API
                         request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
                     }
 
-                    await retryPolicy.ExecuteAsync(async () => responseMessage = await _httpClient.SendAsync(request));
+                    await retryPolicy.ExecuteAsync(async () => responseMessage = await _httpClient.SendAsync(Copy(request)));
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
@@ -180,6 +180,15 @@ namespace Ralrevel.Shared.Services.API
                 StatusCode = HttpStatusCode.ServiceUnavailable,
                 Headers = new Dictionary<string, IEnumerable<string>>()
             };
+        }
+
+        // A request message is sent only once: each try of the retry policy sends a copy of it.
+        private static HttpRequestMessage Copy(HttpRequestMessage request)
+        {
+            var copy = new HttpRequestMessage(request.Method, request.RequestUri) { Content = request.Content };
+            foreach (var header in request.Headers)
+                copy.Headers.TryAddWithoutValidation(header.Key, header.Value);
+            return copy;
         }
     }
 }

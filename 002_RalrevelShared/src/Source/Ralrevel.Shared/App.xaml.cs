@@ -50,6 +50,10 @@ namespace Ralrevel.Shared
 
         protected override async void OnStart()
         {
+            AppCenter.Start($"ios={_configuration.AppCenter_iOSKey};" +
+                  $"android={_configuration.AppCenter_AndroidKey}",
+                  typeof(Analytics), typeof(Crashes));
+
             if (_configuration.EnableCrashReporting)
             {
                 if (await Crashes.HasCrashedInLastSessionAsync())
@@ -59,10 +63,6 @@ namespace Ralrevel.Shared
                         crashReport.Exception.Message, "OK");
                 }
             }
-
-            AppCenter.Start($"ios={_configuration.AppCenter_iOSKey};" +
-                  $"android={_configuration.AppCenter_AndroidKey}",
-                  typeof(Analytics), typeof(Crashes));
 
             await _analyticsService.Initialize();
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Input;
+using Ralrevel.Shared.Core.Converters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -30,7 +31,7 @@ namespace Ralrevel.Shared.Controls.SettingsItem
 			InitializeComponent();
 
 			SettingTitle.SetBinding(Label.TextProperty, new Binding(nameof(Title), BindingMode.TwoWay, source: this));
-			SettingTitle.SetBinding(Label.IsVisibleProperty, new Binding(nameof(IsArrowVisible), source: this));
+			SettingTitle.SetBinding(Label.IsVisibleProperty, new Binding(nameof(Title), source: this, converter: new HasValueConverter()));
 			NextScreenIcon.SetBinding(Label.IsVisibleProperty, new Binding(nameof(IsArrowVisible), source: this));
 			SettingSubTitle.SetBinding(Label.TextProperty, new Binding(nameof(Text), source: this));
 			BottomBorder.SetBinding(VisualElement.IsVisibleProperty, new Binding(nameof(IsBorderVisible), source: this));
@@ -67,12 +68,12 @@ namespace Ralrevel.Shared.Controls.SettingsItem
 		static void ImageSourcePropertyChanged(BindableObject bindable, object oldValue, object newValue)
 		{
 			SettingsItemControl contact = (SettingsItemControl)bindable;
-			contact.SettingsIcon.Source = ImageSource.FromFile(newValue.ToString());
+			contact.SettingsIcon.Source = ImageSource.FromFile(newValue?.ToString());
 		}
 
 		public string Icon
 		{
-			get => GetValue(ImageProperty).ToString();
+			get => GetValue(ImageProperty)?.ToString();
 			set => SetValue(ImageProperty, value);
 		}
 

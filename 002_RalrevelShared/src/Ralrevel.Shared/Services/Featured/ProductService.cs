@@ -29,6 +29,8 @@ namespace Ralrevel.Shared.Services.Featured
             var endpoint = $"{ConstConfig.Crm.CrmGetProduct}/{sku}";
             var accessToken = await _userService.GetToken();
             var response = await _apiService.GetRequest(endpoint, accessToken);
+            if (!response.IsSuccessful)
+                return null;
             var product = response.Content;
 
             var productLink = $"{_configurationService.SitecoreEndpoint}/store/product/{sku}";

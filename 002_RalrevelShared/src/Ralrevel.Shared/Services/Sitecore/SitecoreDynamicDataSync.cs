@@ -29,13 +29,13 @@ namespace Ralrevel.Shared.Services.Sitecore
       catch (TaskCanceledException ex)
       {
         _notificationService.AddErrorTracking(ex, new Dictionary<string, string> {{"URL", url}, {"Method", "GetResults"}, {"ExceptionType", "TaskCanceledException"}});
+        throw;
       }
       catch (Exception ex)
       {
         _notificationService.AddErrorTracking(ex, new Dictionary<string, string> { { "URL", url }, { "Method", "GetResults" }, { "ExceptionType", "Exception" } });
+        throw;
       }
-
-      return null;
     }
   }
 

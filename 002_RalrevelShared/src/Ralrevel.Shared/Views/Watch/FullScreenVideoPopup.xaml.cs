@@ -4,6 +4,7 @@ using Ralrevel.Shared.Core.Pages;
 using Ralrevel.Shared.Core.Pages.Interface;
 using Ralrevel.Shared.ViewModels.Watch;
 using System;
+using System.Linq;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 
@@ -41,7 +42,8 @@ namespace Ralrevel.Shared.Views.Watch
 
         async void OnPhoneResumed(object sender, EventArgs e)
         {
-            await Navigation.PopModalAsync();
+            if (Navigation.ModalStack.LastOrDefault() == this)
+                await Navigation.PopModalAsync();
         }
     }
 }

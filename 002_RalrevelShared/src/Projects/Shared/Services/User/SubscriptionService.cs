@@ -53,9 +53,9 @@ namespace Ralrevel.Shared.Services.User
 
             try
             {
-                await _apiObjectService.PostRequest(ConstConfig.Crm.CrmContactSubscription, request, token);
+                var response = await _apiObjectService.PostRequest(ConstConfig.Crm.CrmContactSubscription, request, token);
 
-                return true;
+                return response.IsSuccessful;
             }
             catch (Exception ex)
             {

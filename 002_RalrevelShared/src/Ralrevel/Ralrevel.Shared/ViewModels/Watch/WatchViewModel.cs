@@ -68,7 +68,7 @@ namespace Ralrevel.Shared.ViewModels.Watch
                 OnPropertyChanged(nameof(VideoMessageMaxLines));
             }
         }
-        public LineBreakMode VideoMessageLineBreakMode => VideoMessageExpanded ? LineBreakMode.NoWrap : LineBreakMode.TailTruncation;
+        public LineBreakMode VideoMessageLineBreakMode => VideoMessageExpanded ? LineBreakMode.WordWrap : LineBreakMode.TailTruncation;
         public string ExpandLinkText => VideoMessageExpanded ? "Read Less" : "Read More";
         public int VideoMessageMaxLines => VideoMessageExpanded ? int.MaxValue : 2;
 
