@@ -20,7 +20,7 @@ namespace Ralrevel.Tests.Support
         public DeviceSession(StandInServer server, string dataDirectory = null, string facebookToken = null)
         {
             DataDirectory = dataDirectory ?? Path.Combine(Path.GetTempPath(), "ralrevel-device-" + Guid.NewGuid().ToString("N"));
-            var head = Path.Combine(StandInServer.Root, "001_RalrevelAndroid", "bin", StandInServer.Configuration, "net10.0", "Mono.Android.dll");
+            var head = Path.Combine(StandInServer.Root, "RalrevelAndroid", "bin", StandInServer.Configuration, "net10.0", "Mono.Android.dll");
             var info = new ProcessStartInfo("dotnet", $"\"{head}\"") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
             info.Environment["RALREVEL_SITECORE_ENDPOINT"] = server.Url;
             info.Environment["RALREVEL_CRM_API_BASE_URL"] = server.ApiUrl;
