@@ -21,7 +21,7 @@ namespace Ralrevel.Droid.Renderers
         protected override void DispatchDraw(Canvas canvas)
         {
             //На API выше 26 используется класс GradientDrawable
-            if ((int) Build.VERSION.SdkInt > 26)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.O)
             {
                 base.DispatchDraw(canvas);
                 return;
@@ -68,7 +68,7 @@ namespace Ralrevel.Droid.Renderers
             var gradientLayout = e.NewElement as GradientLayout;
 
             //На API выше 26 используется класс GradientDrawable (для остальных api она выполняется в DispatchDraw)
-            if ((int) Build.VERSION.SdkInt > 26)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.O)
             {
                 GradientDrawable shape =
                     new GradientDrawable(gradientLayout.Orientation == StackOrientation.Vertical ? GradientDrawable.Orientation.TopBottom : GradientDrawable.Orientation.LeftRight,

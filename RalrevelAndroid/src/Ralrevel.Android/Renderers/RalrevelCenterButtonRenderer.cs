@@ -18,9 +18,8 @@ namespace Ralrevel.Droid.Renderers
             base.OnElementChanged(e);
             if (Control != null)
             {
-                var button = Control as Button;
-                button.Gravity = GravityFlags.Center;
-                button.TextAlignment = TextAlignment.Gravity;
+                Control.Gravity = GravityFlags.Center;
+                Control.TextAlignment = TextAlignment.Gravity;
             }
         }
     }

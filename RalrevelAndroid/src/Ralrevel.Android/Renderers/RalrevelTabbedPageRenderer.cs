@@ -76,17 +76,17 @@ namespace Ralrevel.Droid.Renderers
             _menuItem?.Icon.SetColorFilter(_normalColor, PorterDuff.Mode.SrcIn);
             _menuItem = e.Item;
             _menuItem.Icon.SetColorFilter(_selectedColor, PorterDuff.Mode.SrcIn);
-            if (!(((ViewGroup) _bottomNavigationView).GetChildAt(0) is BottomNavigationMenuView bottomNavigationMenuView))
+            if (!(_bottomNavigationView.GetChildAt(0) is BottomNavigationMenuView bottomNavigationMenuView))
                 return;
             if (_lastSelectedIndex != -1)
             {
-                SetTabItemTextColor(((ViewGroup) bottomNavigationMenuView).GetChildAt(_lastSelectedIndex) as BottomNavigationItemView,
+                SetTabItemTextColor(bottomNavigationMenuView.GetChildAt(_lastSelectedIndex) as BottomNavigationItemView,
                     _normalColor);
             }
 
             _lastSelectedIndex = e.Item.ItemId;
             SetTabItemTextColor(
-                ((ViewGroup) bottomNavigationMenuView).GetChildAt(_lastSelectedIndex) as BottomNavigationItemView,
+                bottomNavigationMenuView.GetChildAt(_lastSelectedIndex) as BottomNavigationItemView,
                 _selectedColor);
             base.OnNavigationItemSelected(e.Item);
         }
@@ -95,7 +95,7 @@ namespace Ralrevel.Droid.Renderers
         {
             try
             {
-                if (!(((ViewGroup) bottomNavigationView).GetChildAt(0) is BottomNavigationMenuView menuView))
+                if (!(bottomNavigationView.GetChildAt(0) is BottomNavigationMenuView menuView))
                     return;
                 var shiftingMode = menuView.Class.GetDeclaredField("mShiftingMode");
                 shiftingMode.Accessible = true;
@@ -104,7 +104,7 @@ namespace Ralrevel.Droid.Renderers
                 shiftingMode.Dispose();
                 for (int i = 0; i < menuView.ChildCount; ++i)
                 {
-                    if (!(((ViewGroup) menuView).GetChildAt(i) is BottomNavigationItemView item))
+                    if (!(menuView.GetChildAt(i) is BottomNavigationItemView item))
                         continue;
                     item.SetShifting(enableItemShiftMode);
                     item.SetChecked(item.ItemData.IsChecked);

@@ -55,7 +55,7 @@ namespace Ralrevel.Droid.Services
 
         public void OnSuccess(Java.Lang.Object result)
         {
-            if (!(result is LoginResult loginResult))
+            if (!(result is LoginResult))
                 return;
             _authenticationCallback.OnLoginSuccess(new LoginResponseModel(AccessToken.CurrentAccessToken.Token), AuthenticationType.Facebook);
         }

@@ -11,7 +11,7 @@ using Ralrevel.Shared.Services.User;
 using Ralrevel.Tests.Support;
 using Xunit;
 
-namespace Ralrevel.Tests.Jobs
+namespace Ralrevel.Tests.EndToEnd
 {
     [Collection("Server")]
     public class SettingsTests

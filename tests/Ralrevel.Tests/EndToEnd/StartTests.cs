@@ -1,7 +1,7 @@
 using Ralrevel.Tests.Support;
 using Xunit;
 
-namespace Ralrevel.Tests.Jobs
+namespace Ralrevel.Tests.EndToEnd
 {
     [Collection("Server")]
     public class StartTests

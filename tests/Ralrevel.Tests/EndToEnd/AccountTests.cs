@@ -2,7 +2,7 @@ using System;
 using Ralrevel.Tests.Support;
 using Xunit;
 
-namespace Ralrevel.Tests.Jobs
+namespace Ralrevel.Tests.EndToEnd
 {
     [Collection("Server")]
     public class AccountTests

@@ -5,7 +5,7 @@ using Newtonsoft.Json.Linq;
 using Ralrevel.Tests.Support;
 using Xunit;
 
-namespace Ralrevel.Tests.Jobs
+namespace Ralrevel.Tests.EndToEnd
 {
     [Collection("Server")]
     public class TabsTests
