@@ -78,8 +78,7 @@ namespace Ralrevel.Shared
 
         protected override void OnAppLinkRequestReceived(Uri uri)
         {
-            var path = uri.AbsolutePath;
-            switch (path)
+            switch (uri.AbsolutePath)
             {
                 case "/set-password":
                     var queryParams = System.Web.HttpUtility.ParseQueryString(uri.Query);

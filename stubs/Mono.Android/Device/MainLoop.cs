@@ -136,7 +136,7 @@ namespace Emulator
     {
         static readonly HashSet<Timer> Timers = new HashSet<Timer>();
 
-        public string RuntimePlatform => "Android";
+        public string RuntimePlatform => Xamarin.Forms.Device.Android;
 
         public void BeginInvokeOnMainThread(Action action) => MainLoop.Post(action);
 

@@ -70,16 +70,15 @@ namespace Ralrevel.Shared.Controls.CustomButton
             base.OnPropertyChanged(propertyName);
             if (propertyName == ContentSpacingProperty.PropertyName)
             {
-                var margin = new Thickness( -1 * this.ContentSpacing * 3, 0, 0, 0);
-                buttonContentWrapper.Margin = margin;
+                buttonContentWrapper.Margin = new Thickness( -1 * this.ContentSpacing * 3, 0, 0, 0);
             }
         }
 
         void Button_Tapped(object sender, EventArgs e)
         {
             Animation anim = new Animation();
-            Animation animIn = new Animation(d => buttonBackground.Opacity = d, (double)buttonBackground.Opacity, 0.7,Easing.Linear, null);
-            Animation animOut = new Animation(d => buttonBackground.Opacity = d, (double)buttonBackground.Opacity, 1,Easing.Linear, null);
+            Animation animIn = new Animation(d => buttonBackground.Opacity = d, buttonBackground.Opacity, 0.7,Easing.Linear, null);
+            Animation animOut = new Animation(d => buttonBackground.Opacity = d, buttonBackground.Opacity, 1,Easing.Linear, null);
 
             anim.Add(0, 0.5, animIn);
             anim.Add(0.5, 1, animOut);

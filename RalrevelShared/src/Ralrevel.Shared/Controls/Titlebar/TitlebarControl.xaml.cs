@@ -105,10 +105,9 @@ namespace Ralrevel.Shared.Controls.Titlebar
                     break;
 
                 case VisualStates.Sharing:
-                    string uri = $"{_config.SitecoreEndpoint}{_config.ApplicationShare}";
                     await Xamarin.Essentials.Share.RequestAsync(new ShareTextRequest
                     {
-                        Uri   = uri,
+                        Uri   = $"{_config.SitecoreEndpoint}{_config.ApplicationShare}",
                         Title = "Ralrevel Church"
                     });
                     break;

@@ -165,7 +165,7 @@ namespace Ralrevel.Shared.Controls.Video
             fullScreenImage.IsEnabled = !IsFullScreen;
             volumeSlider.IsVisible = IsFullScreen;
 
-            if(Device.RuntimePlatform == "Android")
+            if(Device.RuntimePlatform == Device.Android)
             {
                 videoPlayer.Disappeared = false;
             }
@@ -187,7 +187,7 @@ namespace Ralrevel.Shared.Controls.Video
             _playerState.PlayerPageActivated -= OnPlayerPageActivated;
             _applicationState.VolumeChanged -= VolumeOnChanged;
 
-            if(Device.RuntimePlatform == "Android")
+            if(Device.RuntimePlatform == Device.Android)
             {
                 videoPlayer.Disappeared = true;
             }

@@ -36,8 +36,7 @@ namespace Ralrevel.Shared.Core.Validation
                     
                     if (compareAttribute != null)
                     {
-                        var compareProperty = compareAttribute.ConstructorArguments[0];
-                        var comparableName = compareProperty.Value.ToString();
+                        var comparableName = compareAttribute.ConstructorArguments[0].Value.ToString();
 
                         var comparableInfo = properties
                             .FirstOrDefault(p => p.Name == comparableName);

@@ -31,8 +31,7 @@ namespace Ralrevel.Shared.Core.ViewModel
         
         public void LoadCacheModel()
         {
-            var cacheStrategy = App.Container.Resolve<ICacheStrategy>();
-            CacheModel = cacheStrategy.GetModel<TM>();
+            CacheModel = App.Container.Resolve<ICacheStrategy>().GetModel<TM>();
         }
 
         public virtual Task InitializeViewModelData(object navigationData)

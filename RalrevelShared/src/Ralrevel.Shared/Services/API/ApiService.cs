@@ -65,10 +65,9 @@ namespace Ralrevel.Shared.Services.API
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
-                var content = JsonConvert.DeserializeObject<T>(response);
-                return new ApiResponse<T>
+                                return new ApiResponse<T>
                 {
-                    Content = content,
+                    Content = JsonConvert.DeserializeObject<T>(response),
                     IsSuccessful = responseMessage.IsSuccessStatusCode,
                     StatusCode = responseMessage.StatusCode,
                     Headers = responseMessage.Headers.ToDictionary(k => k.Key, v => v.Value)
@@ -112,10 +111,9 @@ namespace Ralrevel.Shared.Services.API
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
-                var responseContent = JsonConvert.DeserializeObject<T>(response);
-                return new ApiResponse<T>
+                                return new ApiResponse<T>
                 {
-                    Content = responseContent,
+                    Content = JsonConvert.DeserializeObject<T>(response),
                     IsSuccessful = responseMessage.IsSuccessStatusCode,
                     StatusCode = responseMessage.StatusCode,
                     Headers = responseMessage.Headers.ToDictionary(k => k.Key, v => v.Value)
@@ -159,10 +157,9 @@ namespace Ralrevel.Shared.Services.API
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
-                var responseContent = JsonConvert.DeserializeObject<T>(response);
-                return new ApiResponse<T>
+                                return new ApiResponse<T>
                 {
-                    Content = responseContent,
+                    Content = JsonConvert.DeserializeObject<T>(response),
                     IsSuccessful = responseMessage.IsSuccessStatusCode,
                     StatusCode = responseMessage.StatusCode,
                     Headers = responseMessage.Headers.ToDictionary(k => k.Key, v => v.Value)

@@ -79,17 +79,12 @@ namespace Ralrevel.Shared.Services.Sitecore
       {
         if (!string.IsNullOrEmpty(sitecoreField.RawValue) && sitecoreField.RawValue.TrimStart().StartsWith("<link"))
         {
-          var key = ReadLinkField(sitecoreField.RawValue);
-          items.Add(sitecoreField.Name, key);
-
-          var textKey = ReadLinkText(sitecoreField.RawValue);
-          var name = sitecoreField.Name + " Text";
-          items.Add(name, textKey);
+          items.Add(sitecoreField.Name, ReadLinkField(sitecoreField.RawValue));
+          items.Add(sitecoreField.Name + " Text", ReadLinkText(sitecoreField.RawValue));
         }
         else if (!string.IsNullOrEmpty(sitecoreField.RawValue) && sitecoreField.RawValue.TrimStart().StartsWith("<image"))
         {
-          var mediaItemUrl = GetMediaItemUrl(sitecoreField.RawValue);
-          items.Add(sitecoreField.Name, mediaItemUrl);
+          items.Add(sitecoreField.Name, GetMediaItemUrl(sitecoreField.RawValue));
         }
         else
         {
@@ -114,9 +109,7 @@ namespace Ralrevel.Shared.Services.Sitecore
         throw new Exception(fieldRawValue + " is not an image field");
       var attrId = doc.Root.Attribute("mediaid")?.Value;
       if (attrId == null) throw new InvalidOperationException();
-      var guild = Guid.Parse(attrId);
-      var mediaItemUrl = $"{_configurationService.SitecoreEndpoint}/~/media/{guild:N}.ashx";
-      return mediaItemUrl;
+      return $"{_configurationService.SitecoreEndpoint}/~/media/{Guid.Parse(attrId):N}.ashx";
     }
 
     /// <summary>
@@ -164,11 +157,9 @@ namespace Ralrevel.Shared.Services.Sitecore
         throw new Exception(fieldRawValue + " is not a link field");
 
       var linkType = doc.Root.Attribute("linktype")?.Value;
-      var _ = doc.Root.Attribute("url")?.Value;
       if (linkType == null || !linkType.Equals("internal") && !linkType.Equals("external"))
         throw new Exception(fieldRawValue + " must be internal or external link");
-      var attrText = doc.Root.Attribute("text")?.Value;
-      return attrText;
+      return doc.Root.Attribute("text")?.Value;
     }
   }
 }

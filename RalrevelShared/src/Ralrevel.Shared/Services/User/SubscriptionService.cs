@@ -76,7 +76,7 @@ namespace Ralrevel.Shared.Services.User
 
                     if (response.IsSuccessful)
                     {
-                        return ((JToken)response.Content).ToObject<IEnumerable<UserSubscription>>();
+                        return response.Content.ToObject<IEnumerable<UserSubscription>>();
                     }
 
                 }

@@ -62,9 +62,7 @@ namespace Ralrevel.Shared.ViewModels.Account
 
         private void VerifySignin()
         {
-            var isValid = Model.Validate();
-
-            if (!isValid)
+            if (!Model.Validate())
             {
                 return;
             }

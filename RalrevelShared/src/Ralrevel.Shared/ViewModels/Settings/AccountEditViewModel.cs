@@ -101,8 +101,7 @@ namespace Ralrevel.Shared.ViewModels.Settings
         public override async Task InitializeViewModelData(object navigationData)
         {
             IsBusy = true;
-            var currentUser = _userService.CurrentUser;
-            var user = await _userService.GetUserRecord(currentUser.Id);
+            var user = await _userService.GetUserRecord(_userService.CurrentUser.Id);
             _user = user;
 
             var countries = await _crmMetadataService.GetCountries(user.Token);

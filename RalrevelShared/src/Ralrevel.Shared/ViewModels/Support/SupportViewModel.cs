@@ -59,8 +59,7 @@ namespace Ralrevel.Shared.ViewModels.Support
             if (credentials.IsSuccess)
             {
                 //Generate Redirect Link with endpoint
-                var sitecoreOrigin = _configService.SitecoreEndpoint;
-                redirectUrl = $"{sitecoreOrigin}{credentials.GetSsoEndpoint(Model.DonationUrl)}";
+                redirectUrl = $"{_configService.SitecoreEndpoint}{credentials.GetSsoEndpoint(Model.DonationUrl)}";
             }
             else
             {

@@ -168,8 +168,7 @@ namespace Ralrevel.Shared.Views.Featured
             sliderTitle.SetBinding(Label.TextProperty, "SliderTitle");
             sliderLayout.Children.Add(sliderTitle);
 
-            var sliderTitleSeparator = new BoxView { Style = sliderTitleSeparatorStyle };
-            sliderLayout.Children.Add(sliderTitleSeparator);
+            sliderLayout.Children.Add(new BoxView { Style = sliderTitleSeparatorStyle });
 
             var slider = new Ralrevel.Shared.Controls.FeaturedSlider.FeaturedSlider
             {

@@ -18,8 +18,7 @@ namespace Ralrevel.Shared.Core.Validation.Rules
 
         protected BaseValidationRule()
         {
-            var cacheStrategy = App.Container.Resolve<ICacheStrategy>();            
-            Messages = cacheStrategy.GetModel<ValidationMessageCacheModel>();
+            Messages = App.Container.Resolve<ICacheStrategy>().GetModel<ValidationMessageCacheModel>();
         }
         
         /// <summary>

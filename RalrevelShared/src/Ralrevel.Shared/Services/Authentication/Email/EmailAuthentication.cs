@@ -72,9 +72,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 {
                     await _userService.SetToken(response.Headers);
 
-                    var responseModel = new LoginResponseModel(model.FirstName, model.LastName, model.Email);
-
-                    callback.OnLoginSuccess(responseModel, AuthenticationType.Email);
+                    callback.OnLoginSuccess(new LoginResponseModel(model.FirstName, model.LastName, model.Email), AuthenticationType.Email);
                 }
                 else
                 {
@@ -119,9 +117,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 {
                     await _userService.SetToken(response.Headers);
 
-                    var responseModel = new LoginResponseModel();
-
-                    callback.OnLoginSuccess(responseModel, AuthenticationType.Email);
+                    callback.OnLoginSuccess(new LoginResponseModel(), AuthenticationType.Email);
                 }
                 else
                 {
@@ -165,9 +161,7 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 {
                     await _userService.SetToken(response.Headers);
 
-                    var responseModel = new LoginResponseModel("", "", email);
-
-                    callback.OnLoginSuccess(responseModel, AuthenticationType.Email);
+                    callback.OnLoginSuccess(new LoginResponseModel("", "", email), AuthenticationType.Email);
                 }
                 else
                 {
@@ -199,15 +193,11 @@ namespace Ralrevel.Shared.Services.Authentication.Email
                 return;
             }
 
-            var loginRequest = CrmLoginModel.WithEmail(model.Username, model.Password);
-
-            var result = await _userService.CrmLogin(loginRequest, model.RememberMe);
+            var result = await _userService.CrmLogin(CrmLoginModel.WithEmail(model.Username, model.Password), model.RememberMe);
 
             if (result.IsSuccess)
             {
-                var responseModel = new LoginResponseModel(result.User.FirstName, result.User.LastName, result.User.Email);
-
-                callback.OnLoginSuccess(responseModel, AuthenticationType.Email);
+                callback.OnLoginSuccess(new LoginResponseModel(result.User.FirstName, result.User.LastName, result.User.Email), AuthenticationType.Email);
             }
             else
             {
