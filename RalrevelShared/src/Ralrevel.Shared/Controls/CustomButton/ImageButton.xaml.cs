@@ -8,7 +8,7 @@ namespace Ralrevel.Shared.Controls.CustomButton
     public partial class ImageButton : ContentView
     {
 
-        const int _butonAnimationDuration = 300;
+        const int _buttonAnimationDuration = 300;
 
         public static readonly BindableProperty ButtonBackgroundColorProperty = BindableProperty.Create(nameof(ButtonBackgroundColor), typeof(Color), typeof(ImageButton), Color.FromHex("#2B3998"));
         public static readonly BindableProperty TextStyleProperty = BindableProperty.Create(nameof(TextStyle), typeof(Style), typeof(ImageButton));
@@ -83,7 +83,7 @@ namespace Ralrevel.Shared.Controls.CustomButton
             anim.Add(0, 0.5, animIn);
             anim.Add(0.5, 1, animOut);
 
-            anim.Commit(this, "buttonkAnimation", 16, _butonAnimationDuration, Easing.Linear);
+            anim.Commit(this, "buttonAnimation", 16, _buttonAnimationDuration, Easing.Linear);
 
             Command?.Execute(null);
         }

@@ -208,9 +208,9 @@ namespace Ralrevel.Shared.Controls.TextInput
         {
             InitializeComponent();
 
-            InputLable.SetBinding(Label.TextProperty, new Binding(nameof(PlaceholderText), source: this));
-            InputLable.SetBinding(Label.TextColorProperty, new Binding(nameof(LabelTextColor), source: this));
-            InputLable.SetBinding(Label.FontSizeProperty, new Binding(nameof(LabelFontSize), source: this));
+            InputLabel.SetBinding(Label.TextProperty, new Binding(nameof(PlaceholderText), source: this));
+            InputLabel.SetBinding(Label.TextColorProperty, new Binding(nameof(LabelTextColor), source: this));
+            InputLabel.SetBinding(Label.FontSizeProperty, new Binding(nameof(LabelFontSize), source: this));
             LabelBlock.SetBinding(BackgroundColorProperty, new Binding(nameof(FocusedBorderColor), source: this));
             TopHorizontalBorder.SetBinding(BackgroundColorProperty, new Binding(nameof(FocusedBorderColor), source: this));
             ClearTextImage.SetBinding(CachedImage.SourceProperty, new Binding(nameof(ClearIconType), source: this, converter: (IValueConverter)Application.Current.Resources["TextInputClearIconSourceConverter"]));
@@ -262,7 +262,7 @@ namespace Ralrevel.Shared.Controls.TextInput
         {
             Unfocus();
             InputEntry.Unfocus();
-            InputLable.Unfocus();
+            InputLabel.Unfocus();
         }
 
         #endregion
@@ -291,7 +291,7 @@ namespace Ralrevel.Shared.Controls.TextInput
 
         private void SetControlState(CustomInputControlState state, bool changeBorderColor = true)
         {
-            VisualStateManager.GoToState(InputLable, state.ToString());
+            VisualStateManager.GoToState(InputLabel, state.ToString());
             VisualStateManager.GoToState(LabelBlock, state.ToString());
             VisualStateManager.GoToState(TopHorizontalBorder, state.ToString());
             VisualStateManager.GoToState(TopVerticalBorder, state.ToString());

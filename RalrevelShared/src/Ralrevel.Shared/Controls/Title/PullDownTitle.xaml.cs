@@ -89,10 +89,10 @@ namespace Ralrevel.Shared.Controls.Title
 
             var parent = new Animation();
 
-            var expanNostHostPanel = new Animation(x => HeightRequest = x, 0, _heightRequest);
+            var expandHostPanel = new Animation(x => HeightRequest = x, 0, _heightRequest);
             var fadeInLabel = new Animation(x => TitleLabel.Opacity = x, 0, 1);
 
-            parent.Add(0, 0.25, expanNostHostPanel);
+            parent.Add(0, 0.25, expandHostPanel);
             parent.Add(0.75, 1, fadeInLabel);
             parent.Commit(this, _fadeInAnimationKey, 16, _animationDuration, Easing.Linear,
                 (v, c) =>

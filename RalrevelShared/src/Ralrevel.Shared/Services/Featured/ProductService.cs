@@ -39,14 +39,14 @@ namespace Ralrevel.Shared.Services.Featured
             bool.TryParse(product["IsPreorder"].ToString(), out var isPreOrder);
 
             var images = product["Images"];
-            var backGroundImage = "";
+            var backgroundImage = "";
 
             foreach (var image in images)
             {
                 if (image["Type"].ToString().Equals("3"))
                 {
                     var imageId = image["Id"].ToString();
-                    backGroundImage = $"{_configurationService.CrmApiBaseUrl}/{ConstConfig.Crm.CrmProductImage}/{imageId}";
+                    backgroundImage = $"{_configurationService.CrmApiBaseUrl}/{ConstConfig.Crm.CrmProductImage}/{imageId}";
                     break;
                 }
             }
@@ -55,7 +55,7 @@ namespace Ralrevel.Shared.Services.Featured
             {
                 LeadInText = product["AuthorOrProducer"].ToString(),
                 Title = product["Name"].ToString(),
-                BackgroundImageUrl = backGroundImage,
+                BackgroundImageUrl = backgroundImage,
                 ItemType = CarouselItemType.ProductSlider,
                 LinkText = isPreOrder ? "Pre-Order Now" : "Order Now",
                 LinkUrl = productLink,

@@ -20,7 +20,7 @@ namespace Ralrevel.Shared.ViewModels.Speakers
 
         #endregion
 
-        #region Lifecylce
+        #region Lifecycle
 
         public override async Task InitializeViewModelData(object navigationData)
         {

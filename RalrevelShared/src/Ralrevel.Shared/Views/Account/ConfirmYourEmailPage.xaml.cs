@@ -8,7 +8,7 @@ namespace Ralrevel.Shared.Views.Account
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ConfirmYourEmailPage : Core.Pages.BaseContentPage<ConfirmYourEmailViewModel>
 	{
-		#region Singelton
+		#region Singleton
 
 		private static ConfirmYourEmailPage _instance;
 

@@ -189,7 +189,7 @@ namespace Ralrevel.Shared.Views.Featured
             ContentScroll = contentScroll;
             featuredCarousel = carousel;
             featuredSlider = slider;
-            contDownComponent = countdown;
+            countdownComponent = countdown;
 
             Content = rootLayout;
         }

@@ -17,7 +17,7 @@ namespace Ralrevel.Shared.Views.Featured
         private ParentScrollView ContentScroll;
         private Ralrevel.Shared.Controls.Carousel.Carousel featuredCarousel;
         private Ralrevel.Shared.Controls.FeaturedSlider.FeaturedSlider featuredSlider;
-        private CountdownControl contDownComponent;
+        private CountdownControl countdownComponent;
 
         public FeaturedPage()
         {
@@ -39,7 +39,7 @@ namespace Ralrevel.Shared.Views.Featured
         {
             if (pageHeight > 0)
             {
-                featuredCarousel.HeightRequest = pageHeight - contDownComponent.Height - 41;
+                featuredCarousel.HeightRequest = pageHeight - countdownComponent.Height - 41;
             }
         }
 
