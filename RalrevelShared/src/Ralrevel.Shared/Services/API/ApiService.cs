@@ -65,7 +65,7 @@ namespace Ralrevel.Shared.Services.API
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
-                                return new ApiResponse<T>
+                return new ApiResponse<T>
                 {
                     Content = JsonConvert.DeserializeObject<T>(response),
                     IsSuccessful = responseMessage.IsSuccessStatusCode,
@@ -111,7 +111,7 @@ namespace Ralrevel.Shared.Services.API
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
-                                return new ApiResponse<T>
+                return new ApiResponse<T>
                 {
                     Content = JsonConvert.DeserializeObject<T>(response),
                     IsSuccessful = responseMessage.IsSuccessStatusCode,
@@ -157,7 +157,7 @@ namespace Ralrevel.Shared.Services.API
                     response = await responseMessage.Content.ReadAsStringAsync();
                 }
 
-                                return new ApiResponse<T>
+                return new ApiResponse<T>
                 {
                     Content = JsonConvert.DeserializeObject<T>(response),
                     IsSuccessful = responseMessage.IsSuccessStatusCode,
